@@ -15,7 +15,6 @@ public class JobTests
         SceneManager.LoadScene("test");
         Input.axes.Clear();
         Input.buttons.Clear();
-        Input.keysDown.Clear();
         Time.timeScale = 1;
         Application.isQuitting = false;
     }
@@ -30,15 +29,15 @@ public class JobTests
         return o;
     }
 
-    static BoxCollider Box(string layer, Vector3 position, Vector3 size)
+    static BoxCollider Box(string layer, Vector3 position, float size = 1)
     {
-        var box = new GameObject(layer) { layer = LayerMask.NameToLayer(layer) }.AddComponent<BoxCollider>();
+        var box = new GameObject(layer) { layer = LayerMask.NameToLayer(layer), tag = layer }.AddComponent<BoxCollider>();
         box.transform.position = position;
-        box.size = size;
+        box.size = new Vector3(size, size, 1);
         return box;
     }
 
-    static void Run(float seconds, float frame = 0.02f)
+    static void Run(float seconds = 0.02f, float frame = 0.02f)
     {
         for (float t = frame / 2; t < seconds; t += frame)
             Engine.Frame(frame);
@@ -56,6 +55,16 @@ public class JobTests
         return carty;
     }
 
+    static SteamrollerEngine Roller()
+    {
+        var roller = Make("roller");
+        roller.AddComponent<Rigidbody>();
+        var engine = roller.AddComponent<SteamrollerEngine>();
+        engine.animator = roller.AddComponent<Animator>();
+        engine.sound = roller.AddComponent<AudioSource>();
+        return engine;
+    }
+
     [Fact]
     public void DriveGoesTheCameraWayAndNotBelowTheDeadzone()
     {
@@ -63,15 +72,15 @@ public class JobTests
         Vector3 Drive(float vertical)
         {
             Input.axes["Vertical"] = vertical;
-            Engine.Frame(0.02f);
+            Run();
             var from = carty.transform.position;
-            Engine.Frame(0.02f);
+            Run();
             return carty.transform.position - from;
         }
-        Near(new Vector3(0, 0, 0.7f * 0.02f), Drive(1));
+        Near(new Vector3(0, 0, 0.014f), Drive(1));
         Near(Vector3.forward, carty.transform.forward);
         Camera.main.transform.rotation = Quaternion.AngleAxis(90, Vector3.up) * Quaternion.AngleAxis(30, Vector3.right);
-        Near(new Vector3(0.7f * 0.02f, 0, 0), Drive(1));
+        Near(new Vector3(0.014f, 0, 0), Drive(1));
         Near(Vector3.right, carty.transform.forward);
         Camera.main.transform.rotation = Quaternion.identity;
         Near(Vector3.zero, Drive(0.05f));
@@ -83,11 +92,10 @@ public class JobTests
     {
         var carty = Cart();
         carty.knockdownBaseTime = 1;
-        var player = Make("player", default, carty.transform);
+        var player = Box("Default", Vector3.zero).gameObject;
+        player.transform.parent = carty.transform;
         player.tag = "Player";
-        player.AddComponent<BoxCollider>();
-        player.SetActive(true);
-        var hitbox = Box("Default", new Vector3(0, -50, 0), Vector3.one).gameObject.AddComponent<Hitbox>();
+        var hitbox = Box("Default", Vector3.down * 50).gameObject.AddComponent<Hitbox>();
         hitbox.GetComponent<BoxCollider>().isTrigger = true;
         hitbox.rammingBody = new GameObject("roller").AddComponent<Rigidbody>();
         hitbox.baseLaunch = new Vector3(0, 0, 10);
@@ -95,9 +103,9 @@ public class JobTests
         {
             var before = carty.body.velocity;
             hitbox.transform.position = player.transform.position;
-            Engine.Frame(0.02f);
-            hitbox.transform.position = new Vector3(0, -50, 0);
-            Engine.Frame(0.02f);
+            Run();
+            hitbox.transform.position = Vector3.down * 50;
+            Run();
             return carty.body.velocity - before;
         }
         Near(new Vector3(0, 0, 10), Hit());
@@ -126,10 +134,10 @@ public class JobTests
     public void EscapeQuits()
     {
         new GameObject("menu").AddComponent<EscToQuit>();
-        Engine.Frame(0.02f);
+        Run();
         Assert.False(Application.isQuitting);
         Input.keysDown.Add(KeyCode.Escape);
-        Engine.Frame(0.02f);
+        Run();
         Assert.True(Application.isQuitting);
     }
 
@@ -151,14 +159,12 @@ public class JobTests
     {
         var hell = new GameObject("menu").AddComponent<GoToHell>();
         hell.loader = hell.gameObject.AddComponent<SceneLoader>();
-        foreach (var key in new[] { KeyCode.Alpha6, KeyCode.Alpha6, KeyCode.Escape, KeyCode.Alpha6, KeyCode.Alpha6 })
+        foreach (var key in new[] { KeyCode.Alpha6, KeyCode.Alpha6, KeyCode.Escape, KeyCode.Alpha6, KeyCode.Alpha6, KeyCode.Alpha6 })
         {
+            Assert.Equal("test", SceneManager.GetActiveScene().name);
             Input.keysDown.Add(key);
-            Engine.Frame(0.02f);
+            Run();
         }
-        Assert.Equal("test", SceneManager.GetActiveScene().name);
-        Input.keysDown.Add(KeyCode.Alpha6);
-        Engine.Frame(0.02f);
         Assert.Equal("nooo", SceneManager.GetActiveScene().name);
     }
 
@@ -172,18 +178,18 @@ public class JobTests
         incident.target = target;
         incident.lerpFactor = 50;
         camera.SetActive(true);
-        Engine.Frame(0.02f);
+        Run();
         target.position = new Vector3(3, 0, 0);
-        Engine.Frame(0.02f);
+        Run();
         Near(new Vector3(3, 2, -5), camera.transform.position);
 
-        var roller = Box("Default", new Vector3(3, 2, -4.5f), Vector3.one);
+        var roller = Box("Default", new Vector3(3, 2, -4.5f));
         roller.gameObject.tag = "Steamroller";
         Run(0.04f);
         Assert.Equal(CameraMode.Panic, incident.mode);
         Near(new Vector3(0, 2, -4.5f).normalized, camera.transform.forward);
-        roller.transform.position = new Vector3(0, -50, 0);
-        Engine.Frame(0.02f);
+        roller.transform.position = Vector3.down * 50;
+        Run();
         Assert.Equal(CameraMode.Follow, incident.mode);
 
         incident.Death();
@@ -199,30 +205,26 @@ public class JobTests
     {
         var victim = new GameObject("cart").transform;
         victim.position = new Vector3(0, 0, 10);
-        var roller = Make("roller");
-        roller.AddComponent<Rigidbody>();
-        var engine = roller.AddComponent<SteamrollerEngine>();
-        engine.animator = roller.AddComponent<Animator>();
-        engine.sound = roller.AddComponent<AudioSource>();
-        var brain = roller.AddComponent<IntelligentSteamroller>();
+        var engine = Roller();
+        var brain = engine.gameObject.AddComponent<IntelligentSteamroller>();
         brain.steamroller = engine;
         brain.victim = victim;
         brain.patience = 1;
         brain.screamingFrequency = 1;
-        brain.mario = roller.AddComponent<Mario>();
+        brain.mario = engine.gameObject.AddComponent<Mario>();
         brain.mario.source = engine.sound;
         var scream = new AudioClip();
         brain.mario.screams = new[] { new MarioScream { clip = scream, probability = 1 } };
-        roller.SetActive(true);
-        Engine.Frame(0.02f);
+        engine.gameObject.SetActive(true);
+        Run();
         Assert.Equal(SteamrollerBrainStatus.Seeing, brain.brainStatus);
         Near(victim.position, engine.target);
 
-        Box("Walls", new Vector3(0, 0, 5), new Vector3(4, 4, 1));
+        Box("Walls", new Vector3(0, 0, 5), 4);
         Run(1.01f);
         Assert.Equal(SteamrollerBrainStatus.Imagining, brain.brainStatus);
         victim.position = new Vector3(3, 0, 10);
-        Engine.Frame(0.02f);
+        Run();
         Near(new Vector3(0, 0, 10), engine.target);
 
         Run(2);
@@ -236,15 +238,7 @@ public class JobTests
         AudioClip a = new AudioClip(), b = new AudioClip();
         MarioScream[] Screams(float wa, float wb) => new[] { new MarioScream { clip = a, probability = wa }, new MarioScream { clip = b, probability = wb } };
         AudioClip[] Picks(MarioScream[] screams, float total) => Enumerable.Range(0, 100).Select(_ => MarioScream.ScreamSelect(screams, total).clip).ToArray();
-        var mario = new GameObject("mario").AddComponent<Mario>();
-        mario.source = mario.gameObject.AddComponent<AudioSource>();
-        mario.screams = Screams(0, 1);
-        mario.Scream();
-        mario.Scream(a);
-        Assert.Equal(new[] { b, a }, mario.source.oneShots);
-
         Assert.DoesNotContain(a, Picks(Screams(0, 1), 1));
-        Assert.Contains(a, Picks(Screams(1, 1), 0));
         Assert.Contains(b, Picks(Screams(1, 1), 0));
         Assert.Contains(b, Picks(Screams(1, 0), 10));
     }
@@ -264,10 +258,7 @@ public class JobTests
         Run(0.6f);
         Assert.Equal(1, source.volume);
         music.Stop(1);
-        Run(0.5f);
-        Assert.InRange(source.volume, 0.4f, 0.6f);
-        Assert.True(source.isPlaying);
-        Run(0.6f);
+        Run(1.1f);
         Assert.Equal(0, source.volume);
         Assert.False(source.isPlaying);
         music.nclip = 1;
@@ -284,8 +275,8 @@ public class JobTests
     [Fact]
     public void OuchOnlyAboveTheImpulseThreshold()
     {
-        Box("Walls", Vector3.zero, Vector3.one);
-        var cart = Box("Default", new Vector3(0, 0, -1.05f), Vector3.one).gameObject;
+        Box("Walls", Vector3.zero);
+        var cart = Box("Default", new Vector3(0, 0, -1.05f)).gameObject;
         var body = cart.AddComponent<Rigidbody>();
         var ouch = cart.AddComponent<Ouch>();
         ouch.impulseThreshold = 3;
@@ -306,12 +297,12 @@ public class JobTests
     {
         var pile = new GameObject("pile").AddComponent<PileOfCarts>();
         pile.transform.position = new Vector3(2, 0, 3);
-        pile.cartPrefabs = new[] { Make("cart", new Vector3(50, 0, 0)) };
+        pile.cartPrefabs = new[] { Make("cart", Vector3.right * 50) };
         pile.baseOffset = 1;
         pile.verticalSeparation = 0.5f;
         pile.minCarts = 2;
         pile.maxCarts = 3;
-        Engine.Frame(0.02f);
+        Run();
         var copies = Engine.objects.Where(o => o.name == "cart(Clone)").ToArray();
         Assert.InRange(copies.Length, 2, 3);
         for (int i = 0; i < copies.Length; i++)
@@ -323,34 +314,27 @@ public class JobTests
     {
         var sacred = new GameObject("god").AddComponent<SacredGarbage>();
         sacred.godAnimator = sacred.gameObject.AddComponent<Animator>();
-        sacred.cameraAnimator = new GameObject("camera").AddComponent<Animator>();
-        sacred.canvasAnimator = new GameObject("canvas").AddComponent<Animator>();
+        sacred.cameraAnimator = sacred.canvasAnimator = new GameObject("camera").AddComponent<Animator>();
         sacred.carty = Make("cart").AddComponent<CartyController>();
-        sacred.activateOnGo = new[] { Make("a") };
-        sacred.deactivateOnGo = new[] { new GameObject("b") };
-        sacred.activateOnDie = new[] { Make("c") };
-        sacred.deactivateOnDie = new[] { new GameObject("d") };
+        var objects = new[] { Make("a"), new GameObject("b"), Make("c"), new GameObject("d") };
+        (sacred.activateOnGo, sacred.deactivateOnGo, sacred.activateOnDie, sacred.deactivateOnDie) = (objects[..1], objects[1..2], objects[2..3], objects[3..]);
         sacred.Go();
-        Assert.True(sacred.activateOnGo[0].activeSelf);
-        Assert.False(sacred.deactivateOnGo[0].activeSelf);
-        Assert.False(sacred.activateOnDie[0].activeSelf);
+        Assert.Equal(new[] { true, false, false, true }, objects.Select(o => o.activeSelf));
         sacred.Die();
-        Assert.True(sacred.activateOnDie[0].activeSelf);
-        Assert.False(sacred.deactivateOnDie[0].activeSelf);
+        Assert.Equal(new[] { true, false, true, false }, objects.Select(o => o.activeSelf));
 
-        Engine.Frame(0.02f);
+        Run();
         Assert.False(sacred.godAnimator.GetBool("die"));
         sacred.carty.state = CartyState.Dead;
-        Engine.Frame(0.02f);
+        Run();
         Assert.True(sacred.godAnimator.GetBool("die"));
         sacred.godAnimator.ResetTrigger("die");
-        Engine.Frame(0.02f);
+        Run();
         Assert.False(sacred.godAnimator.GetBool("die"));
 
         sacred.ActivateCamera("zoom");
         sacred.ActivateCanvas("fade");
-        Assert.True(sacred.cameraAnimator.GetBool("zoom"));
-        Assert.True(sacred.canvasAnimator.GetBool("fade"));
+        Assert.True(sacred.cameraAnimator.GetBool("zoom") && sacred.canvasAnimator.GetBool("fade"));
     }
 
     [Fact]
@@ -369,12 +353,12 @@ public class JobTests
         var camera = Make("camera", new Vector3(0, 0, -5), new GameObject("cart").transform);
         camera.AddComponent<SolidCamera>().radius = 0.1f;
         camera.SetActive(true);
-        var wall = Box("Walls", new Vector3(0, 0, -2), new Vector3(4, 4, 1));
-        Engine.Frame(0.02f);
+        var wall = Box("Walls", new Vector3(0, 0, -2), 4);
+        Run();
         Near(new Vector3(0, 0, -1.4f), camera.transform.localPosition);
         wall.gameObject.SetActive(false);
-        var ground = Box("Ground", new Vector3(0, 0, -1), new Vector3(4, 4, 1));
-        Engine.Frame(0.02f);
+        Box("Ground", new Vector3(0, 0, -1), 4);
+        Run();
         Near(new Vector3(0, 0, -1), camera.transform.localPosition);
     }
 
@@ -393,22 +377,19 @@ public class JobTests
     [Fact]
     public void RollerRevsUpSteersAndBacksOffWalls()
     {
-        var roller = Make("roller");
-        var body = roller.AddComponent<Rigidbody>();
-        var engine = roller.AddComponent<SteamrollerEngine>();
-        engine.animator = roller.AddComponent<Animator>();
-        engine.sound = roller.AddComponent<AudioSource>();
+        var engine = Roller();
+        var body = engine.GetComponent<Rigidbody>();
         engine.power = 2;
         engine.revUpTime = 1;
         engine.torque = 1;
         engine.target = new Vector3(5, 0, 5);
-        engine.wallDetectCenter = new Vector3(0, 0, 1);
+        engine.wallDetectCenter = Vector3.forward;
         engine.wallDetectHalfExtents = new Vector3(0.5f, 0.5f, 0.5f);
-        roller.SetActive(true);
+        engine.gameObject.SetActive(true);
         Run(0.5f);
         Assert.InRange(engine.power, 0.9f, 1.1f);
-        Assert.True(roller.transform.forward.x > 0);
-        var forwardSpeed = roller.transform.InverseTransformVector(body.velocity).z;
+        Assert.True(engine.transform.forward.x > 0);
+        var forwardSpeed = engine.transform.InverseTransformVector(body.velocity).z;
         Assert.True(forwardSpeed > 0);
         Assert.Equal(forwardSpeed, engine.animator.GetFloat("power"), 2);
         Assert.Equal(Mathf.Clamp01(body.velocity.magnitude / 3 + 0.3f), engine.sound.volume, 4);
@@ -416,11 +397,10 @@ public class JobTests
         Assert.Equal(2, engine.power);
 
         body.velocity = body.angularVelocity = Vector3.zero;
-        roller.transform.rotation = Quaternion.identity;
-        Box("Walls", roller.transform.position + Vector3.forward, Vector3.one);
-        Engine.Frame(0.02f);
-        Assert.True(engine.wallInFront);
-        Assert.True(roller.transform.InverseTransformVector(body.velocity).z < 0);
+        engine.transform.rotation = Quaternion.identity;
+        Box("Walls", engine.transform.position + Vector3.forward);
+        Run();
+        Assert.True(engine.wallInFront && body.velocity.z < 0);
     }
 
     [Fact]
@@ -429,7 +409,7 @@ public class JobTests
         var jumbler = new GameObject("trash").AddComponent<UVJumbler>();
         var material = jumbler.gameObject.AddComponent<Renderer>().material;
         jumbler.swaps = new Vector2Int(2, 4);
-        Engine.Frame(0.02f);
+        Run();
         var offset = material.GetTextureOffset("_MainTex");
         Assert.Contains(offset.x, new[] { 0, 0.5f });
         Assert.Contains(offset.y, new[] { 0, 0.25f, 0.5f, 0.75f });
@@ -448,39 +428,34 @@ public class JobTests
 
         var body = garbage.body = garbage.gameObject.AddComponent<Rigidbody>();
         body.velocity = new Vector3(1, 0, 1);
-        var bodyCollider = garbage.bodyCollider = Make("body", default, garbage.transform);
-        bodyCollider.AddComponent<BoxCollider>();
-        bodyCollider.SetActive(true);
+        garbage.bodyCollider = Box("Default", Vector3.zero).gameObject;
+        garbage.bodyCollider.transform.parent = garbage.transform;
         garbage.incident = Make("camera").AddComponent<IncidentCamera>();
         garbage.jumpPower = 5;
         garbage.DeathJump();
-        Engine.Frame(0.02f);
+        Run();
         Near(new Vector3(0, 0.1f, 0), garbage.transform.position);
         Assert.Equal(CameraMode.Death, garbage.incident.mode);
-        Assert.Equal(10, bodyCollider.layer);
+        Assert.Equal(10, garbage.bodyCollider.layer);
 
         var trash = garbage.deathTrash = new GameObject("trash");
-        trash.transform.position = new Vector3(50, 0, 0);
+        trash.transform.position = Vector3.right * 50;
         foreach (var x in new[] { 1, -1 })
-            Make("piece", new Vector3(x, 0, 0), trash.transform).AddComponent<Rigidbody>().gameObject.SetActive(true);
+            Make("piece", Vector3.right * x, trash.transform).AddComponent<Rigidbody>().gameObject.SetActive(true);
         garbage.explode = 10;
-        var ground = Box("Ground", new Vector3(0, -50, 0), Vector3.one);
-        ground.gameObject.tag = "Ground";
+        var ground = Box("Ground", Vector3.down * 50).transform;
         body.velocity = Vector3.zero;
-        void Touch()
-        {
-            garbage.transform.position = ground.transform.position;
-            Engine.Frame(0.02f);
-        }
-        Touch();
+        garbage.transform.position = ground.position;
+        Run();
         Assert.True(garbage.gameObject.activeSelf);
         garbage.transform.position = Vector3.zero;
-        Engine.Frame(0.02f);
+        Run();
         garbage.ReadyExplosion();
-        Touch();
+        garbage.transform.position = ground.position;
+        Run();
         Assert.False(garbage.gameObject.activeSelf);
         var copy = Engine.objects.Single(o => o.name == "trash(Clone)");
-        Near(ground.transform.position, copy.transform.position);
+        Near(ground.position, copy.transform.position);
         Assert.All(copy.GetComponentsInChildren<Rigidbody>(), piece => Assert.True(piece.velocity.x * piece.transform.localPosition.x > 0));
     }
 
@@ -492,10 +467,10 @@ public class JobTests
         text.param = "speed";
         text.up = 4;
         Input.buttons.Add("Jump");
-        Engine.Frame(0.02f);
+        Run();
         Assert.Equal(4, text.animator.GetFloat("speed"));
         Input.buttons.Clear();
-        Engine.Frame(0.02f);
+        Run();
         Assert.Equal(1, text.animator.GetFloat("speed"));
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine, not the engine: animator, audio, material, gizmos and navmesh without clips,
-// sound device, renderer, editor or baked navmesh; each keeps what it is given for the reader Unity has.
+// Stand-in for the Unity engine, not the engine: no clips, sound device, renderer, editor or baked navmesh.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         public string name;
 
-        // Copies the object, its children and components (field values copied) at the given place.
+        // Copies the object with its children and components, field values copied.
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
             var copy = Copy(original, null);
@@ -54,7 +54,7 @@ namespace UnityEngine
         public bool activeSelf { get; private set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        // Activating wakes the components that have not been woken; deactivating stops their coroutines.
+        // Activating wakes new components; deactivating stops coroutines.
         public void SetActive(bool value)
         {
             activeSelf = value;
@@ -139,7 +139,6 @@ namespace UnityEngine
     {
         internal bool awoken, started;
 
-        // Runs to the first yield at once, then on in the loop.
         public void StartCoroutine(IEnumerator routine)
         {
             var running = new Engine.Routine { owner = this, steps = routine };
@@ -147,13 +146,12 @@ namespace UnityEngine
             Engine.Step(running);
         }
 
-        // The log: standard error.
         public static void print(object message) => Console.Error.WriteLine(message);
     }
 
     public class Camera : Component
     {
-        public static Camera main => Engine.objects.Where(o => o.activeInHierarchy && o.tag == "MainCamera").Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+        public static Camera main => Engine.Active<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
     }
 
     public class WaitForSeconds
@@ -175,7 +173,7 @@ namespace UnityEngine
         Escape, Alpha6
     }
 
-    // Set by whoever plays the engine's part: axes, buttons held, and keys pressed this frame.
+    // Set by the host: axes, buttons held, and keys pressed this frame.
     public static class Input
     {
         public static Dictionary<string, float> axes = new Dictionary<string, float>();
@@ -197,7 +195,7 @@ namespace UnityEngine
         public static void Quit() => isQuitting = true;
     }
 
-    // The player loop, run a frame at a time by whoever plays the engine's part.
+    // The player loop: Start, fixed steps with physics, Update, then coroutines.
     public static class Engine
     {
         public static List<GameObject> objects = new List<GameObject>();
@@ -213,23 +211,22 @@ namespace UnityEngine
             public int frame;
         }
 
-        // One frame of the given real seconds: Start, fixed steps with physics, Update, coroutines.
         public static void Frame(float seconds)
         {
             frame++;
             Time.deltaTime = seconds * Time.timeScale;
-            foreach (var b in Behaviours().Where(b => !b.started))
+            foreach (var b in Active<MonoBehaviour>().Where(b => !b.started))
             {
                 b.started = true;
                 Send(b, "Start");
             }
             for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime - 1e-6; fixedTime -= Time.fixedDeltaTime)
             {
-                foreach (var b in Behaviours())
+                foreach (var b in Active<MonoBehaviour>())
                     Send(b, "FixedUpdate");
                 Physics.Step();
             }
-            foreach (var b in Behaviours())
+            foreach (var b in Active<MonoBehaviour>())
                 Send(b, "Update");
             foreach (var r in routines.ToArray())
                 if (r.frame != frame && routines.Contains(r) && (r.wait -= Time.deltaTime) <= 0)
@@ -246,7 +243,7 @@ namespace UnityEngine
                 routines.Remove(r);
         }
 
-        static MonoBehaviour[] Behaviours() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToArray();
+        internal static T[] Active<T>() => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
 
         internal static void Wake(GameObject o)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, not the engine: the vector, rotation and random math the scripts use.
+// Stand-in for the Unity engine, not the engine: its math.
 using System;
 using N = System.Numerics;
 
@@ -8,15 +8,9 @@ namespace UnityEngine
     {
         public float x, y, z;
 
-        public Vector3(float x, float y, float z)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-        }
+        public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
 
         public static Vector3 zero => new Vector3(0, 0, 0);
-        public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 down => new Vector3(0, -1, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
@@ -45,22 +39,14 @@ namespace UnityEngine
     {
         public float x, y;
 
-        public Vector2(float x, float y)
-        {
-            this.x = x;
-            this.y = y;
-        }
+        public Vector2(float x, float y) => (this.x, this.y) = (x, y);
     }
 
     public struct Vector2Int
     {
         public int x, y;
 
-        public Vector2Int(int x, int y)
-        {
-            this.x = x;
-            this.y = y;
-        }
+        public Vector2Int(int x, int y) => (this.x, this.y) = (x, y);
     }
 
     // Unity's conventions: +Z forward, +Y up; Euler angles applied Z, then X, then Y.
@@ -68,18 +54,10 @@ namespace UnityEngine
     {
         public float x, y, z, w;
 
-        public Quaternion(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        public static Quaternion identity => new Quaternion { w = 1 };
 
         public static implicit operator N.Quaternion(Quaternion q) => new N.Quaternion(q.x, q.y, q.z, q.w);
-        public static implicit operator Quaternion(N.Quaternion q) => new Quaternion(q.X, q.Y, q.Z, q.W);
+        public static implicit operator Quaternion(N.Quaternion q) => new Quaternion { x = q.X, y = q.Y, z = q.Z, w = q.W };
         public static Quaternion operator *(Quaternion a, Quaternion b) => N.Quaternion.Multiply(a, b);
         public static Vector3 operator *(Quaternion q, Vector3 v) => N.Vector3.Transform(v, q);
 
@@ -121,7 +99,6 @@ namespace UnityEngine
         public static float Max(float a, float b) => Math.Max(a, b);
         public static float Abs(float f) => Math.Abs(f);
 
-        // The signed difference from current to target, from -180 to 180 degrees.
         public static float DeltaAngle(float current, float target) => ((target - current) % 360 + 540) % 360 - 180;
     }
 
@@ -129,10 +106,8 @@ namespace UnityEngine
     {
         static readonly System.Random random = new System.Random();
 
-        // Both ends included.
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 
-        // max excluded.
         public static int Range(int min, int max) => random.Next(min, max);
 
         public static Vector3 insideUnitSphere
@@ -152,13 +127,7 @@ namespace UnityEngine
     {
         public float r, g, b, a;
 
-        public Color(float r, float g, float b, float a = 1)
-        {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
-        }
+        public Color(float r, float g, float b) => (this.r, this.g, this.b, a) = (r, g, b, 1);
 
         public static Color yellow => new Color(1, 0.92f, 0.016f);
         public static Color red => new Color(1, 0, 0);

@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine, not the engine: plain physics with no solver. Bodies have mass 1 and unit inertia
-// and no gravity; colliders are axis-aligned boxes; layer names come from ProjectSettings/TagManager.asset.
+// Stand-in for the Unity engine, not the engine: physics with no solver or gravity, mass 1, axis-aligned boxes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,7 +19,7 @@ namespace UnityEngine
 
     public enum QueryTriggerInteraction
     {
-        UseGlobal, Ignore, Collide
+        Ignore
     }
 
     public class Rigidbody : Component
@@ -45,7 +44,6 @@ namespace UnityEngine
                 AddForce((position - explosionPosition - upwardsModifier * Vector3.down).normalized * explosionForce * fade, mode);
         }
 
-        // With mass 1, Force and Acceleration act over a fixed step, Impulse at once.
         static Vector3 Change(Vector3 force, ForceMode mode) => mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
 
         internal void Step(float dt)
@@ -69,7 +67,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center, size = Vector3.one;
+        public Vector3 center, size = new Vector3(1, 1, 1);
     }
 
     public class Collision
@@ -102,12 +100,12 @@ namespace UnityEngine
         public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask, QueryTriggerInteraction queryTriggerInteraction) =>
             Solid(layerMask).Any(c => Overlap(Box(c), (center - halfExtents, center + halfExtents)));
 
-        // One fixed step: bodies move, then colliders that start or stop overlapping are told.
+        // Bodies move, then colliders that start or stop overlapping are told.
         internal static void Step()
         {
-            foreach (var body in Active<Rigidbody>())
+            foreach (var body in Engine.Active<Rigidbody>())
                 body.Step(Time.fixedDeltaTime);
-            var all = Active<BoxCollider>();
+            var all = Engine.Active<BoxCollider>();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
@@ -139,13 +137,11 @@ namespace UnityEngine
 
         static Vector3 Velocity(Collider c) => c.GetComponentInParent<Rigidbody>()?.velocity ?? Vector3.zero;
 
-        static T[] Active<T>() where T : class => Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToArray();
-
-        static IEnumerable<BoxCollider> Solid(int layerMask) => Active<BoxCollider>().Where(c => !c.isTrigger && (layerMask & 1 << c.gameObject.layer) != 0);
+        static IEnumerable<BoxCollider> Solid(int layerMask) => Engine.Active<BoxCollider>().Where(c => !c.isTrigger && (layerMask & 1 << c.gameObject.layer) != 0);
 
         static (Vector3 min, Vector3 max) Box(BoxCollider c, float grow = 0)
         {
-            var half = c.size * 0.5f + Vector3.one * grow;
+            var half = c.size * 0.5f + new Vector3(grow, grow, grow);
             var middle = c.transform.TransformPoint(c.center);
             return (middle - half, middle + half);
         }
@@ -153,7 +149,6 @@ namespace UnityEngine
         static bool Overlap((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b) =>
             Enumerable.Range(0, 3).All(i => a.min[i] < b.max[i] && b.min[i] < a.max[i]);
 
-        // Distance along the ray to where it enters the box, or infinity.
         static float Enter(Vector3 origin, Vector3 direction, Vector3 min, Vector3 max)
         {
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
@@ -175,7 +170,7 @@ namespace UnityEngine
 
         public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (mask, l) => mask | 1 << l);
 
-        // The list under "layers:" in the project's tag manager settings, in order.
+        // From ProjectSettings/TagManager.asset.
         static string[] Read() =>
             File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "TagManager.asset"))
                 .SkipWhile(l => l.Trim() != "layers:").Skip(1).TakeWhile(l => l.StartsWith("  -")).Select(l => l.Substring(3).Trim()).ToArray();
