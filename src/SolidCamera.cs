@@ -37,8 +37,12 @@ public class SolidCamera : MonoBehaviour
 
         if (Physics.SphereCast(originPos, radius, direction, out hit, original.magnitude, avoid, QueryTriggerInteraction.Ignore))
         {
-            // When nothing is hit the camera stays where it was; it is not pulled back out.
             transform.localPosition = original.normalized * Mathf.Max(hit.distance, minDistance);
+        }
+        else
+        {
+            // When nothing is hit the camera goes back to its original place.
+            transform.localPosition = original;
         }
     }
 }

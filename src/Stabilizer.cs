@@ -7,8 +7,7 @@ public class Stabilizer : MonoBehaviour
 
     private void FixedUpdate()
     {
-        // eulerAngles.z is 0 to 360, so a small tilt one way reads near 360 and gets a large
-        // torque.
-        body.AddRelativeTorque(0, 0, -body.rotation.eulerAngles.z * power, ForceMode.Acceleration);
+        // eulerAngles.z is 0 to 360; DeltaAngle makes it the signed tilt, so both ways turn back.
+        body.AddRelativeTorque(0, 0, -Mathf.DeltaAngle(0, body.rotation.eulerAngles.z) * power, ForceMode.Acceleration);
     }
 }

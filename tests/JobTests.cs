@@ -348,7 +348,7 @@ public class JobTests
     }
 
     [Fact]
-    public void CameraPullsInFrontOfWalls()
+    public void CameraPullsInFrontOfWallsAndGoesBackOut()
     {
         var camera = Make("camera", new Vector3(0, 0, -5), new GameObject("cart").transform);
         camera.AddComponent<SolidCamera>().radius = 0.1f;
@@ -357,13 +357,17 @@ public class JobTests
         Run();
         Near(new Vector3(0, 0, -1.4f), camera.transform.localPosition);
         wall.gameObject.SetActive(false);
-        Box("Ground", new Vector3(0, 0, -1), 4);
+        var ground = Box("Ground", new Vector3(0, 0, -1), 4);
         Run();
         Near(new Vector3(0, 0, -1), camera.transform.localPosition);
+        ground.gameObject.SetActive(false);
+        Run();
+        Near(new Vector3(0, 0, -5), camera.transform.localPosition);
     }
 
     [Theory]
     [InlineData(5)]
+    [InlineData(-5)]
     public void StabilizerTurnsBackTowardsUpright(float tilt)
     {
         var stabilizer = new GameObject("cart").AddComponent<Stabilizer>();
