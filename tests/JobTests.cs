@@ -29,6 +29,7 @@ public class JobTests
         return o;
     }
 
+    // A box one deep, on the named layer and tagged with it, as the ground is.
     static BoxCollider Box(string layer, Vector3 position, float size = 1)
     {
         var box = new GameObject(layer) { layer = LayerMask.NameToLayer(layer), tag = layer }.AddComponent<BoxCollider>();
