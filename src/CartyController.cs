@@ -55,7 +55,7 @@ public class CartyController : MonoBehaviour
     {
 
         // You merked ... "launch" carty!!!?!!?! BAD BOY
-        if (noKill || ( (state == CartyState.Normal) && !instantDeath ))
+        if (state != CartyState.Dead && (noKill || ( (state == CartyState.Normal) && !instantDeath )))
         {
             body.AddForce(launch, ForceMode.Impulse);
             knockdownTimer = knockdownBaseTime;

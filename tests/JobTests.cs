@@ -102,12 +102,13 @@ public class JobTests
         hitbox.baseLaunch = new Vector3(0, 0, 10);
         Vector3 Hit()
         {
-            var before = carty.body.velocity;
+            // From rest, so the cart is still inside the hitbox after the step.
+            carty.body.velocity = Vector3.zero;
             hitbox.transform.position = player.transform.position;
             Run();
             hitbox.transform.position = Vector3.down * 50;
             Run();
-            return carty.body.velocity - before;
+            return carty.body.velocity;
         }
         Near(new Vector3(0, 0, 10), Hit());
         Assert.Equal(CartyState.Knockdown, carty.state);
@@ -129,6 +130,9 @@ public class JobTests
         Hit();
         Hit();
         Assert.Equal(CartyState.Knockdown, carty.state);
+        carty.state = CartyState.Dead;
+        Hit();
+        Assert.Equal(CartyState.Dead, carty.state);
     }
 
     [Fact]
