@@ -57,10 +57,10 @@ public class IntelligentSteamroller : MonoBehaviour
         while (true)
         {
             print("trying to detect you're ass");
-            // The ray starts at brainHeight above the roller but aims along the offset to the
-            // victim plus brainHeight, not at a point on the victim; it only reaches intelligence
-            // units, so a far victim counts as seen when nothing blocks that length.
-            if (!Physics.Raycast(transform.position + brainHeight * Vector3.up, victim.position - transform.position + brainHeight * Vector3.up, intelligence, layers, QueryTriggerInteraction.Ignore))
+            // The ray starts at brainHeight above the roller and aims at brainHeight above the
+            // victim; it only reaches intelligence units, so a far victim counts as seen when
+            // nothing blocks that length.
+            if (!Physics.Raycast(transform.position + brainHeight * Vector3.up, victim.position - transform.position, intelligence, layers, QueryTriggerInteraction.Ignore))
             {
                 print("ASS DETECTED");
                 brainStatus = SteamrollerBrainStatus.Seeing;

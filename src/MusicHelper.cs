@@ -20,19 +20,24 @@ public class MusicHelper : MonoBehaviour
             source.clip = clips[nclip];
             source.Play();
 
-            // Without a fade-in the volume is left as it was, possibly zero after an earlier
-            // fade-out.
+            // Without a fade-in the volume goes straight to full, even after an earlier fade-out.
             if (fadein > 0.0f)
                 StartCoroutine(Fade(source, 0.0f, 1.0f, fadein, false));
+            else
+                source.volume = 1.0f;
         }
     }
 
     public void Stop(float fadeout)
     {
-        // A fade-out of zero or less does not stop the source.
+        // A fade-out of zero or less stops the source at once.
         if(fadeout > 0)
         {
             StartCoroutine(Fade(source, source.volume, 0.0f, fadeout, true));
+        }
+        else
+        {
+            source.Stop();
         }
     }
 
