@@ -79,11 +79,11 @@ public class CartyController : MonoBehaviour
         {
             // Direction length is compared squared against deadzone; movement is by MovePosition,
             // so knockdown physics are not fought while not Normal.
-            var force = (desiredDir.sqrMagnitude > deadzone) ?
+            var step = (desiredDir.sqrMagnitude > deadzone) ?
                 desiredDir * speed * Time.fixedDeltaTime :
                 Vector3.zero;
 
-            body.MovePosition(body.position + force);
+            body.MovePosition(body.position + step);
 
             // Rotate when moving
             if (desiredDir.magnitude > deadzone)
