@@ -7,10 +7,10 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job (../shared/JOBS.md): the objects a scene would hold, wired as the fields say, run through the loop.
-public class JobTests
+// One test for each thing the scripts do: the objects a scene would hold, wired as the fields say, run through the loop.
+public class ScriptTests
 {
-    public JobTests()
+    public ScriptTests()
     {
         SceneManager.LoadScene("test");
         Input.axes.Clear();
